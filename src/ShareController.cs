@@ -47,7 +47,7 @@ public class ShareController : MonoBehaviour
 		// is 1500 * 15.88 / 17.92, about 1329 pixels.
 		shareTex = new Texture2D((int)(GameController.Instance.cc.imageSize.y * frameSizeX / frameSizeY), (int)GameController.Instance.cc.imageSize.y, TextureFormat.RGB24, false);
 		destination = Path.Combine (Application.persistentDataPath, "ShareImage.png");
-		shareText = ZaldeTra.Localization.LocalizationService.Instance.GetTextByKey("sharing_text") + GameController.Instance.path.shareText;
+		shareText = SunCubeStudio.Localization.LocalizationService.Instance.GetTextByKey("sharing_text") + GameController.Instance.path.shareText;
 		
 		// Screen space left for the framed picture, in pixels of a 1920-high reference layout,
 		// after both panels are removed.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZaldeTra.Localization;
+using SunCubeStudio.Localization;
 
 
 public class ShareTextController : MonoBehaviour 

@@ -1,0 +1,110 @@
+// The start: does the host's part of the Unity player. Builds the scenes, runs the frame loop and
+// turns typed lines into the user's touches, button presses and keys.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Lean.Touch;
+
+public static class Player
+{
+	public static void Main()
+	{
+		Start();
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+			Execute(line);
+	}
+
+	public static void Start()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Scenes.Register();
+		SceneManager.LoadScene("MainMenu");
+		Engine.Frame();
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	public static void Execute(string line)
+	{
+		var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (a.Length == 0 || a[0].StartsWith("#")) return;
+		switch (a[0])
+		{
+			case "wait": Engine.Run(F(a[1])); return;
+			case "quit": Application.Quit(); return;
+			case "tree": foreach (var root in Engine.Roots()) Print(root.transform, 0); return;
+			case "click": Click(Find(a[1]), a[2], a.Length > 3 ? a[3] : null); break;
+			case "toggle": Toggle(Find(a[1]), Find(a[2]), a[3]); break;
+			case "tap": LeanTouch.HostTap(new Vector2(F(a[1]), F(a[2]))); break;
+			case "drag": LeanTouch.HostDrag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
+			case "pinch": LeanTouch.HostPinch(F(a[1])); break;
+			case "scroll": var rt = Find(a[1]).transform; rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, F(a[2])); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
+			case "net": Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+			case "pause": Engine.SendToAll("OnApplicationFocus", false); Engine.SendToAll("OnApplicationPause", true); break;
+			case "resume": Engine.SendToAll("OnApplicationPause", false); Engine.SendToAll("OnApplicationFocus", true); break;
+			default: Console.Error.WriteLine("unknown command: " + line); return;
+		}
+		Engine.Frame();
+	}
+
+	static GameObject Find(string path)
+	{
+		var go = Engine.Resolve(path);
+		if (go == null) throw new ArgumentException("no object " + path);
+		return go;
+	}
+
+	static void Invoke(GameObject target, string method, string arg)
+	{
+		foreach (var c in target.GetComponents<Component>())
+		{
+			var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
+			if (m == null) continue;
+			var args = m.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) ? new PointerEventData()
+				: p.ParameterType == typeof(int) ? int.Parse(arg) : (object)arg).ToArray();
+			Engine.Run(() => m.Invoke(c, args));
+			return;
+		}
+		throw new ArgumentException("no method " + method + " on " + target.name);
+	}
+
+	static void Click(GameObject target, string method, string arg) { Invoke(target, method, arg); }
+
+	static void Toggle(GameObject go, GameObject target, string method)
+	{
+		var toggle = go.GetComponent<Toggle>();
+		var group = go.transform.parent == null ? new Toggle[0] : Enumerable.Range(0, go.transform.parent.childCount)
+			.Select(i => go.transform.parent.GetChild(i).GetComponent<Toggle>()).Where(t => t != null && t != toggle).ToArray();
+		foreach (var other in group) other.isOn = false;
+		toggle.isOn = group.Length > 0 || !toggle.isOn;
+		Invoke(target, method, null);
+	}
+
+	static void Print(Transform t, int depth)
+	{
+		var go = t.gameObject;
+		if (!go.activeInHierarchy) return;
+		var line = new string(' ', depth * 2) + go.name;
+		var text = go.GetComponent<Text>();
+		if (text != null) line += " text \"" + text.text + "\"";
+		var mesh = go.GetComponent<TextMesh>();
+		if (mesh != null) line += " text \"" + mesh.text + "\"";
+		var image = go.GetComponent<Image>();
+		if (image != null) line += " image " + image.color;
+		var toggle = go.GetComponent<Toggle>();
+		if (toggle != null) line += " toggle " + (toggle.isOn ? "on" : "off");
+		var group = go.GetComponent<CanvasGroup>();
+		if (group != null) line += " alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);
+		var svg = go.GetComponent<SVGImporter.SVGRenderer>();
+		if (svg != null) line += " regions " + string.Join(",", svg.regionColors.Select(c => c.ToString()));
+		Console.WriteLine(line);
+		for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+	}
+}

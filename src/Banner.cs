@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Banner
+{
+	public Sprite bannerSprite;
+	public string bannerURL;
+}

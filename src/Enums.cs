@@ -1,0 +1,13 @@
+public enum UnlockType
+{
+	Palette,
+	Texture,
+	Image
+}
+
+public enum Platforms
+{
+	GooglePlay,
+	IOS,
+	Amazon
+}
