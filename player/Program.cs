@@ -34,24 +34,25 @@ public static class Player
 	{
 		var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (a.Length == 0 || a[0].StartsWith("#")) return;
+		Action input;
 		switch (a[0])
 		{
 			case "wait": Engine.Run(F(a[1])); return;
 			case "quit": Application.Quit(); return;
 			case "tree": foreach (var root in Engine.Roots()) Print(root.transform, 0); return;
-			case "click": Click(Find(a[1]), a[2], a.Length > 3 ? a[3] : null); break;
-			case "toggle": Toggle(Find(a[1]), Find(a[2]), a[3]); break;
-			case "tap": LeanTouch.HostTap(new Vector2(F(a[1]), F(a[2]))); break;
-			case "drag": LeanTouch.HostDrag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
-			case "pinch": LeanTouch.HostPinch(F(a[1])); break;
-			case "scroll": var rt = Find(a[1]).transform; rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, F(a[2])); break;
-			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
-			case "net": Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
-			case "pause": Engine.SendToAll("OnApplicationFocus", false); Engine.SendToAll("OnApplicationPause", true); break;
-			case "resume": Engine.SendToAll("OnApplicationPause", false); Engine.SendToAll("OnApplicationFocus", true); break;
+			case "click": input = () => Invoke(Find(a[1]), a[2], a.Length > 3 ? a[3] : null); break;
+			case "toggle": input = () => Toggle(Find(a[1]), Find(a[2]), a[3]); break;
+			case "tap": input = () => LeanTouch.HostTap(new Vector2(F(a[1]), F(a[2]))); break;
+			case "drag": input = () => LeanTouch.HostDrag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
+			case "pinch": input = () => LeanTouch.HostPinch(F(a[1])); break;
+			case "scroll": input = () => { var rt = Find(a[1]).transform; rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, F(a[2])); }; break;
+			case "key": input = () => Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
+			case "net": input = () => Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+			case "pause": input = () => { Engine.SendToAll("OnApplicationFocus", false); Engine.SendToAll("OnApplicationPause", true); }; break;
+			case "resume": input = () => { Engine.SendToAll("OnApplicationPause", false); Engine.SendToAll("OnApplicationFocus", true); }; break;
 			default: Console.Error.WriteLine("unknown command: " + line); return;
 		}
-		Engine.Frame();
+		Engine.Frame(input);
 	}
 
 	static GameObject Find(string path)
@@ -69,13 +70,11 @@ public static class Player
 			if (m == null) continue;
 			var args = m.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) ? new PointerEventData()
 				: p.ParameterType == typeof(int) ? int.Parse(arg) : (object)arg).ToArray();
-			Engine.Run(() => m.Invoke(c, args));
+			m.Invoke(c, args);
 			return;
 		}
 		throw new ArgumentException("no method " + method + " on " + target.name);
 	}
-
-	static void Click(GameObject target, string method, string arg) { Invoke(target, method, arg); }
 
 	static void Toggle(GameObject go, GameObject target, string method)
 	{
@@ -97,7 +96,7 @@ public static class Player
 		var mesh = go.GetComponent<TextMesh>();
 		if (mesh != null) line += " text \"" + mesh.text + "\"";
 		var image = go.GetComponent<Image>();
-		if (image != null) line += " image " + image.color;
+		if (image != null) line += " image " + image.color + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "");
 		var toggle = go.GetComponent<Toggle>();
 		if (toggle != null) line += " toggle " + (toggle.isOn ? "on" : "off");
 		var group = go.GetComponent<CanvasGroup>();

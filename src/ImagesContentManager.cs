@@ -117,11 +117,11 @@ public class ImagesContentManager : MonoBehaviour {
 		assetBundle.Unload (unloadAll);
 	}
 	/// <summary>
-	/// Matches every child by imageID, so duplicate IDs all unlock.
+	/// Matches every picture child by imageID, so duplicate IDs all unlock; the ad tile is skipped.
 	/// </summary>
 	public void UnlockImage(int imageID){
 		for (int i = 0; i < ContentStorage.childCount; i++) {
-			if (ContentStorage.GetChild (i).GetComponent<ImageClickListener>().imageID == imageID) {
+			if (ContentStorage.GetChild (i).GetComponent<ImageClickListener>() != null && ContentStorage.GetChild (i).GetComponent<ImageClickListener>().imageID == imageID) {
 				ContentStorage.GetChild (i).GetComponent<ImageClickListener>().UnlockImage ();
 			}
 		}
