@@ -101,6 +101,8 @@ public static class Player
 		if (toggle != null) line += " toggle " + (toggle.isOn ? "on" : "off");
 		var group = go.GetComponent<CanvasGroup>();
 		if (group != null) line += " alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);
+		var camera = go.GetComponent<Camera>();
+		if (camera != null) line += " camera " + camera.orthographicSize.ToString("0.00", CultureInfo.InvariantCulture) + " at " + (Vector2)camera.transform.position;
 		var svg = go.GetComponent<SVGImporter.SVGRenderer>();
 		if (svg != null) line += " regions " + string.Join(",", svg.regionColors.Select(c => c.ToString()));
 		Console.WriteLine(line);
