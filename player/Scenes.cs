@@ -205,8 +205,8 @@ public static class Scenes
 		Add<ColorsModifier>(template);
 		Add<MeshFilter>(template);
 		Add<MeshRenderer>(template);
-		var sc = Add<ShareController>(template);
 		Add<TouchController>(template, t => t.Camera = mainCamera);
+		var sc = Add<ShareController>(template);
 
 		var canvas = Go("Canvas");
 		var bottom = Go("BottomPanels", canvas);
