@@ -42,8 +42,7 @@ namespace AppodealAds.Unity.Api
 			Console.WriteLine("ads: initialized, consent " + hasConsent);
 		}
 
-		/// <summary>Back to the state of a new install; the host calls it between runs in one process.</summary>
-		public static void HostReset() { initialized = false; rewardedListener = null; }
+		internal static void Reset() { initialized = false; rewardedListener = null; }
 
 		public static bool isLoaded(int adType) { return initialized; }
 
