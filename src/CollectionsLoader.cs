@@ -193,9 +193,9 @@ public class CollectionsLoader : MonoBehaviour
 
     public void ShowNewCollections()
     {
-        // New collections are offered only when there are fewer children than collections; the
-        // banner and slots count as children too.
-        if (transform.childCount < GameController.Instance.cbs.collectionsArray.Length)
+        // New collections are offered only when there are fewer buttons than collections; the
+        // banner tile is not a button.
+        if (transform.childCount - 1 < GameController.Instance.cbs.collectionsArray.Length)
         {
             newCollectionsPanelScript.gameObject.SetActive(true);
             newCollectionsPanelScript.ShowPanel();

@@ -35,6 +35,7 @@ public class LoaderManager : MonoBehaviour
 	{
 		if (!_firebaseIsInitialized)
 		{
+			_firebaseIsInitialized = true;
 			FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
 			{
 				var dependencyStatus = task.Result;

@@ -65,7 +65,7 @@ public class CollectionMenuTests
 
 			Assert.Matches("Download\\n +Back image #FFFFFFFF\\n +Fill image #FFFFFFFF fill 0\\.0", output);
 			Assert.True(File.Exists(game.PathOf("collections/2/default")));
-			Assert.Contains("CollectionName text \"Birds\"", output);
+			Assert.Contains("CollectionName text \"Songbirds\"", output);
 			Assert.Equal(2, game.Prefs["CURRENT_COLLECTION"].GetInt32());
 		}
 	}

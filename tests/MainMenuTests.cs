@@ -45,7 +45,7 @@ public class MainMenuTests
 			var tree = game.Run("wait 1", "tree");
 
 			var names = tree.Split('\n').Where(l => l.StartsWith("          Name text ")).ToArray();
-			Assert.Equal(new[] { "\"Flowers\"", "\"Animals\"", "\"Birds\"" }, names.Select(l => l.Substring(20).Trim()));
+			Assert.Equal(new[] { "\"Flowers\"", "\"Animals\"", "\"Songbirds\"" }, names.Select(l => l.Substring(20).Trim()));
 			var content = tree.Split('\n').Where(l => l.StartsWith("        ") && !l.StartsWith("         ")).Select(l => l.Trim()).ToArray();
 			Assert.Equal(new[] { "Collection(Clone)", "Collection(Clone)", "Collection(Clone)", "BannerTile(Clone) image #FFFFFFFF" }, content);
 		}

@@ -74,9 +74,8 @@ namespace DG.Tweening
 				if (t.target is UnityEngine.Object o && !o) { Kill(t.target); continue; }
 				t.elapsed += dt;
 				if (t.elapsed < t.delay) continue;
-				if (t.apply == null) t.begin();
 				float k = t.duration <= 0 ? 1f : Math.Min(1f, (t.elapsed - t.delay) / t.duration);
-				Engine.Run(() => t.apply(Eval(t.ease, k)));
+				if (!Engine.Run(() => { if (t.apply == null) t.begin(); t.apply(Eval(t.ease, k)); })) { tweens.Remove(t); continue; }
 				if (k < 1f) continue;
 				if (t.loops < 0 || --t.loops > 0) { t.elapsed = t.delay; continue; }
 				tweens.Remove(t);
