@@ -25,7 +25,6 @@ public static class Player
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.Register();
 		SceneManager.LoadScene("MainMenu");
-		Engine.Frame();
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -47,7 +46,7 @@ public static class Player
 			case "pinch": input = () => LeanTouch.HostPinch(F(a[1])); break;
 			case "scroll": input = () => { var rt = Find(a[1]).transform; rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, F(a[2])); }; break;
 			case "key": input = () => Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
-			case "net": input = () => Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+			case "net": Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; return;
 			case "pause": input = () => { Engine.SendToAll("OnApplicationFocus", false); Engine.SendToAll("OnApplicationPause", true); }; break;
 			case "resume": input = () => { Engine.SendToAll("OnApplicationPause", false); Engine.SendToAll("OnApplicationFocus", true); }; break;
 			default: Console.Error.WriteLine("unknown command: " + line); return;

@@ -95,32 +95,6 @@ public class AdsTests
 		}
 	}
 
-	static string Play(string data, params string[] commands)
-	{
-		Engine.Reset();
-		foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			typeof(MyPurchaser).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
-		Environment.SetEnvironmentVariable("STUB_SERVER_DIR", Path.Combine(data, "none"));
-		return More(new[] { "start" }.Concat(commands).ToArray());
-	}
-
-	static string More(params string[] commands)
-	{
-		var output = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(output);
-		try
-		{
-			foreach (var command in commands)
-				if (command == "start") Player.Start(); else Player.Execute(command);
-		}
-		finally { Console.SetOut(console); }
-		return output.ToString();
-	}
-
-	static RectTransform Find(string path) { return Engine.Resolve(path).transform; }
-
 	[Fact]
 	public void AnOwnedNoAdsProductHidesTheAdsOpensWhatWasLockedAndShrinksTheLayouts()
 	{
@@ -129,23 +103,23 @@ public class AdsTests
 			TestStore.SetOwned(MyPurchaser.kProductIDNonConsumable, true);
 			try
 			{
-				var first = Play(game.Data, "wait 1", "click BotCanvas ShowPurchaseDialog", "click BuyButton OnNoADSButtonClick", "wait 1", "click BuyButton OnNoADSButtonClick", "wait 1");
-				Assert.Equal(-160f, Find("Content").sizeDelta.y);
+				var first = InProcess.Play(game.Data, "wait 1", "click BotCanvas ShowPurchaseDialog", "click BuyButton OnNoADSButtonClick", "wait 1", "click BuyButton OnNoADSButtonClick", "wait 1");
+				Assert.Equal(-160f, InProcess.Find("Content").sizeDelta.y);
 				Assert.Contains("ads: show bottom banner\nads: hide bottom banner\n", first);
 				Assert.Equal(1, game.Prefs[MyPurchaser.kProductIDNonConsumable].GetInt32());
 
-				var second = Play(game.Data, "wait 121");
-				Assert.Equal(-160f, Find("Content").sizeDelta.y);
-				second += More("click Content/0 OnButtonClick", "wait 1");
-				Assert.Equal(0, Find("ContentStorage").GetComponent<VerticalLayoutGroup>().padding.bottom);
-				Assert.Equal(0, Enumerable.Range(0, 3).Count(i => Find("ContentStorage/" + i + "/RewardedVideo").gameObject.activeSelf));
-				second += More("click ContentStorage/2 OnButtonClick", "wait 1",
+				var second = InProcess.Play(game.Data, "wait 121");
+				Assert.Equal(-160f, InProcess.Find("Content").sizeDelta.y);
+				second += InProcess.More("click Content/0 OnButtonClick", "wait 1");
+				Assert.Equal(0, InProcess.Find("ContentStorage").GetComponent<VerticalLayoutGroup>().padding.bottom);
+				Assert.Equal(0, Enumerable.Range(0, 3).Count(i => InProcess.Find("ContentStorage/" + i + "/RewardedVideo").gameObject.activeSelf));
+				second += InProcess.More("click ContentStorage/2 OnButtonClick", "wait 1",
 					"click PalettesPanel ActivatePalleteList", "click ColoringTemplate OnShareButtonClick");
-				Assert.Equal(-165f, Find("BottomPanels").anchoredPosition.y);
-				Assert.Equal(315f, Find("ColoringTemplate").GetComponent<TouchController>().botPanelHeightPx);
-				Assert.Equal(0, Find("PaletteList").GetComponent<VerticalLayoutGroup>().padding.bottom);
-				Assert.Equal(1f, Find("PaletteList/4").GetComponent<CanvasGroup>().alpha);
-				Assert.Equal(new[] { 1f, 1f, 1f }, Enumerable.Range(0, 3).Select(i => Find("BackTexturesController/" + i).GetComponent<CanvasGroup>().alpha));
+				Assert.Equal(-165f, InProcess.Find("BottomPanels").anchoredPosition.y);
+				Assert.Equal(315f, InProcess.Find("ColoringTemplate").GetComponent<TouchController>().botPanelHeightPx);
+				Assert.Equal(0, InProcess.Find("PaletteList").GetComponent<VerticalLayoutGroup>().padding.bottom);
+				Assert.Equal(1f, InProcess.Find("PaletteList/4").GetComponent<CanvasGroup>().alpha);
+				Assert.Equal(new[] { 1f, 1f, 1f }, Enumerable.Range(0, 3).Select(i => InProcess.Find("BackTexturesController/" + i).GetComponent<CanvasGroup>().alpha));
 				Assert.DoesNotContain("ads: show", second);
 			}
 			finally

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text.Json;
+using UnityEngine;
 
 /// <summary>Runs the player as a new user would, on its own data folder, with typed commands.</summary>
 public sealed class Game : IDisposable
@@ -47,4 +50,34 @@ public sealed class Game : IDisposable
 	public string PathOf(string path) { return Path.Combine(Data, path); }
 
 	public void Dispose() { try { Directory.Delete(Data, true); } catch (IOException) { } }
+}
+
+/// <summary>The player in this process, for what a test must reach inside: a store's owned product, layout sizes.</summary>
+public static class InProcess
+{
+	public static string Play(string data, params string[] commands)
+	{
+		Engine.Reset();
+		foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(MyPurchaser).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
+		Environment.SetEnvironmentVariable("STUB_SERVER_DIR", Path.Combine(data, "none"));
+		return More(new[] { "start" }.Concat(commands).ToArray());
+	}
+
+	public static string More(params string[] commands)
+	{
+		var output = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(output);
+		try
+		{
+			foreach (var command in commands)
+				if (command == "start") Player.Start(); else Player.Execute(command);
+		}
+		finally { Console.SetOut(console); }
+		return output.ToString();
+	}
+
+	public static RectTransform Find(string path) { return Engine.Resolve(path).transform; }
 }
