@@ -67,6 +67,8 @@ public class CollectionMenuTests
 			Assert.True(File.Exists(game.PathOf("collections/2/default")));
 			Assert.Contains("CollectionName text \"Songbirds\"", output);
 			Assert.Equal(2, game.Prefs["CURRENT_COLLECTION"].GetInt32());
+			game.Server = game.Data;
+			Assert.Contains("CollectionName text \"Songbirds\"", game.Run("wait 1", "click Content/2 OnButtonClick", "wait 1", "tree"));
 		}
 	}
 
@@ -177,6 +179,7 @@ public class CollectionMenuTests
 	[Fact]
 	public void TheOlderGridFillerPutsTheVectorAssetsIntoItsSlots()
 	{
+		Engine.Reset();
 		var data = Path.Combine(Path.GetTempPath(), "cb-tmpcm-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
 		PlayerPrefs.SetInt("CURRENT_COLLECTION", 0);

@@ -1,6 +1,7 @@
 // Stand-in for the SVG importer package (SVGImporter); the importer itself is not rebuilt. An
 // SVGAsset is read from JSON (world units, 1 unit = 100 image pixels, centred on 0) and already
 // triangulated; SVGRenderer hands the layers through the modifiers into the MeshFilter's mesh.
+// SVGImporter.ClipperLib holds only the types that the ClipperLib files in src/ use.
 using System;
 using System.Collections.Generic;
 using System.Linq;
