@@ -136,7 +136,7 @@ public class ColoringTests
 		Assert.Equal(1, cc.GetHighestLayerAtPoint(layers, new Vector2(1.5f, 1.5f)));
 		Assert.Equal(0, cc.GetHighestLayerAtPoint(layers, new Vector2(0.5f, 0.5f)));
 		Assert.Equal(-1, cc.GetHighestLayerAtPoint(layers, new Vector2(5f, 5f)));
-		Assert.Equal(-1, cc.GetHighestLayerAtPoint(null, Vector2.zero));
+		Assert.Equal(-1, cc.GetHighestLayerAtPoint(null, new Vector2()));
 		Assert.True(cc.PointInTriangle(new Vector2(1, 1), new Vector2(1, 1), new Vector2(1, 1), new Vector2(1, 1)));
 		Assert.False(cc.PointInTriangle(new Vector2(1, 2), new Vector2(1, 1), new Vector2(1, 1), new Vector2(1, 1)));
 		Assert.True(cc.PointInTriangle(new Vector2(1, 0), new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 2)));
@@ -146,9 +146,9 @@ public class ColoringTests
 	public void ANewMoveAfterUndoDropsTheRedoTail()
 	{
 		var track = new ColorsList();
-		track.AddMove(0, Vector2.zero, Color.white);
-		track.AddMove(1, Vector2.zero, Color.black);
-		track.AddMove(2, Vector2.zero, Color.white);
+		track.AddMove(0, new Vector2(), Color.white);
+		track.AddMove(1, new Vector2(), Color.black);
+		track.AddMove(2, new Vector2(), Color.white);
 		track.DecreaseCarretPos();
 		track.DecreaseCarretPos();
 

@@ -44,7 +44,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Screen

@@ -126,9 +126,7 @@ namespace UnityEngine
 		public void SetFloat(string property, float value) { floats[property] = value; }
 		public float GetFloat(string property) { return floats.TryGetValue(property, out var v) ? v : 0f; }
 		public void SetTexture(string property, Texture value) { textures[property] = value; }
-		public Texture GetTexture(string property) { return textures.TryGetValue(property, out var v) ? v : null; }
 		public void SetTextureScale(string property, Vector2 scale) { scales[property] = scale; }
-		public Vector2 GetTextureScale(string property) { return scales.TryGetValue(property, out var v) ? v : Vector2.one; }
 	}
 
 	public class Mesh : Object
