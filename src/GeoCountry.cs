@@ -14,7 +14,7 @@ public class GeoCountry : MonoBehaviour
     public GameObject PPButton;
     public GameObject GDPRButton;
 
-    string[] countries = new string[] { "BE", "EL", "LT", "PT", "BG", "ES", "LU", "RO", "CZ", "FR", "HU", "SI", "DK", "HR", "MT", "SK", "DE", "IT", "NL", "FI", "EE", "CY", "AT", "SE", "IE", "LV", "PL","UK", "CH", "NO", "IS", "LI" };
+    string[] countries = new string[] { "BE", "GR", "LT", "PT", "BG", "ES", "LU", "RO", "CZ", "FR", "HU", "SI", "DK", "HR", "MT", "SK", "DE", "IT", "NL", "FI", "EE", "CY", "AT", "SE", "IE", "LV", "PL","GB", "CH", "NO", "IS", "LI" };
     // Start is called before the first frame update
     void Start()
     {

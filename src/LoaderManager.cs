@@ -134,9 +134,7 @@ public class LoaderManager : MonoBehaviour
 						for(int i = 0; i < newCollectionsCount; i++)
 						{
 							MarkImagesAsNew(cbsLoad.collectionsArray[startCol+i]);
-							// Passes an array index as the collection ID, so this assumes IDs
-							// match positions in collectionsArray.
-							LoadOnePreview(startCol+i);
+							LoadOnePreview(cbsLoad.collectionsArray[startCol+i].collectionID);
 						}
 					}
 

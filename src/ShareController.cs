@@ -92,6 +92,7 @@ public class ShareController : MonoBehaviour
 		mainCamera.transform.DOLocalMoveX(0f, 0.5f).SetEase(Ease.OutBack);
 		mainCamera.transform.DOLocalMoveY(0f, 0.5f).SetEase(Ease.OutBack);
 		DOTween.Kill(mainCamera);
+		DOTween.Kill(TopText);
 		mainCamera.DOOrthoSize(initOrthoSize, 0.5f).SetEase(Ease.OutBack);
 		WorkPanel.SetActive(true);
 		SharePanel.SetActive(false);

@@ -42,6 +42,14 @@ public class AdsTests
 	}
 
 	[Fact]
+	public void GreeceAndTheUkAreAskedByTheirIsoCodes()
+	{
+		foreach (var code in new[] { "GR", "GB" })
+			using (var game = WithCountry(code))
+				Assert.Equal("GDPRButton,ConsentCanvas", Buttons(game.Run("wait 1", "tree")));
+	}
+
+	[Fact]
 	public void AnotherCountryShowsThePolicyAndStartsTheAdsAndANetworkErrorAsks()
 	{
 		using (var game = WithCountry("US"))

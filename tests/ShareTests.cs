@@ -36,6 +36,20 @@ public class ShareTests
 	}
 
 	[Fact]
+	public void AfterAQuickBackTheOkButtonWaitsForTheNewSlideIn()
+	{
+		using (var game = CollectionMenuTests.Consented())
+		{
+			var output = game.Run(Open.Concat(new[] { "click ColoringTemplate OnShareButtonClick", "wait 0.3", "key Escape", "wait 0.2",
+				"click ColoringTemplate OnShareButtonClick", "wait 0.7", "tree", "wait 0.5", "tree" }).ToArray());
+
+			var trees = output.Split("GameController\n").Skip(1).ToArray();
+			Assert.DoesNotContain("ShareOK", trees[0]);
+			Assert.Contains("    ShareOK\n", trees[1]);
+		}
+	}
+
+	[Fact]
 	public void ALockedTextureOpensWithARewardedVideoAndTheChoiceIsKept()
 	{
 		using (var game = CollectionMenuTests.Consented())

@@ -47,6 +47,20 @@ public class UpdateTests
 	}
 
 	[Fact]
+	public void ANewCollectionsPreviewIsFetchedByItsId()
+	{
+		using (var game = WithServer())
+		{
+			var info = Path.Combine(game.Server, "storage/android/info2/info");
+			File.WriteAllText(info, File.ReadAllText(info).Replace("\\\"collectionID\\\": 2", "\\\"collectionID\\\": 8"));
+			File.Move(Path.Combine(game.Server, "storage/android/previews/2"), Path.Combine(game.Server, "storage/android/previews/8"));
+
+			Assert.Contains("  NewCollectionsPanel\n    NewCollectionsButton\n", game.Run("wait 2", "tree"));
+			Assert.True(File.Exists(game.PathOf("previews/8")));
+		}
+	}
+
+	[Fact]
 	public void AMissingKeyOrFileIsLoggedAndTheMenuGoesOn()
 	{
 		using (var game = WithServer())
