@@ -40,7 +40,7 @@ public static class Player
 			case "quit": Application.Quit(); return;
 			case "tree": foreach (var root in Engine.Roots()) Print(root.transform, 0); return;
 			case "click": input = () => Invoke(Find(a[1]), a[2], a.Length > 3 ? a[3] : null); break;
-			case "toggle": input = () => Toggle(Find(a[1]), Find(a[2]), a[3]); break;
+			case "toggle": input = () => Toggle(Find(a[1]).GetComponent<Toggle>()); break;
 			case "tap": input = () => LeanTouch.HostTap(new Vector2(F(a[1]), F(a[2]))); break;
 			case "drag": input = () => LeanTouch.HostDrag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
 			case "pinch": input = () => LeanTouch.HostPinch(F(a[1])); break;
@@ -75,14 +75,12 @@ public static class Player
 		throw new ArgumentException("no method " + method + " on " + target.name);
 	}
 
-	static void Toggle(GameObject go, GameObject target, string method)
+	static void Toggle(Toggle toggle)
 	{
-		var toggle = go.GetComponent<Toggle>();
-		var group = go.transform.parent == null ? new Toggle[0] : Enumerable.Range(0, go.transform.parent.childCount)
-			.Select(i => go.transform.parent.GetChild(i).GetComponent<Toggle>()).Where(t => t != null && t != toggle).ToArray();
-		foreach (var other in group) other.isOn = false;
-		toggle.isOn = group.Length > 0 || !toggle.isOn;
-		Invoke(target, method, null);
+		if (toggle.isOn) return;
+		foreach (var other in Scenes.Toggles[toggle].group.Where(t => t.isOn)) { other.isOn = false; Scenes.Toggles[other].changed(); }
+		toggle.isOn = true;
+		Scenes.Toggles[toggle].changed();
 	}
 
 	static void Print(Transform t, int depth)
@@ -98,6 +96,7 @@ public static class Player
 		if (image != null) line += " image " + image.color + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "");
 		var toggle = go.GetComponent<Toggle>();
 		if (toggle != null) line += " toggle " + (toggle.isOn ? "on" : "off");
+		if (t.parent != null && t.parent.parent != null && t.parent.parent.GetComponent<ScrollRect>() != null) line += " scroll " + go.transform.anchoredPosition.y.ToString(CultureInfo.InvariantCulture);
 		var group = go.GetComponent<CanvasGroup>();
 		if (group != null) line += " alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);
 		var camera = go.GetComponent<Camera>();

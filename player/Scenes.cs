@@ -1,6 +1,8 @@
 // The scenes, built the way the Unity scene files would: objects, names, child order and the
 // field links that the scripts look up.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using SVGImporter;
@@ -31,6 +33,15 @@ public static class Scenes
 	}
 
 	static GameObject Prefab(GameObject go) { Engine.MakePrefab(go); return go; }
+
+	/// <summary>Each toggle's ToggleGroup (no switch-off) and the value-change handler the scene wires to it.</summary>
+	public static readonly Dictionary<Toggle, (Toggle[] group, Action changed)> Toggles = new Dictionary<Toggle, (Toggle[], Action)>();
+
+	static void Group(IEnumerable<(Toggle toggle, Action changed)> members)
+	{
+		var group = members.Select(m => m.toggle).ToArray();
+		foreach (var m in members) Toggles[m.toggle] = (group, m.changed);
+	}
 
 	static Camera MainCamera(float z = -10f)
 	{
@@ -220,20 +231,22 @@ public static class Scenes
 		Add<Image>(Go("CheckMark", pipet));
 		Add<Image>(Go("ColorImage", pipet));
 		Add<Image>(Go("Background", pipet));
-		Add<Toggle>(pipet);
+		var pipetToggle = Add<Toggle>(pipet);
 		var pc = Add<PipetController>(pipet);
 		var cells = Go("PaletteCells", work);
 		Add<CanvasGroup>(cells);
+		var cellToggles = new Toggle[6];
 		for (int i = 0; i < 6; i++)
 		{
 			var cell = Go("Cell" + i, cells);
-			Add<Toggle>(cell, t => t.isOn = i == 0);
+			cellToggles[i] = Add<Toggle>(cell, t => t.isOn = i == 0);
 			Add<PalettesPanelController>(cell);
 			Add<Image>(Go("Color", cell));
 		}
 
 		var palettes = Go("Palettes", bottom);
 		var cpc = Add<ColorsPalleteController>(palettes);
+		Group(cellToggles.Select(t => (t, (Action)cpc.OnPalleteCellClick)).Append((pipetToggle, pc.OnPipetToggleValueChange)));
 		cpc.PalletePanel = cells.transform;
 		cpc.prevPalleteName = Add<Text>(Go("PrevName", palettes));
 		cpc.currentPalletName = Add<Text>(Go("CurrentName", palettes));
@@ -268,18 +281,20 @@ public static class Scenes
 		var groups = new CanvasGroup[3];
 		var unlockButtons = new Button[3];
 		var textures = new BackTexture[3];
+		var textureToggles = new (Toggle, Action)[3];
 		for (int i = 0; i < 3; i++)
 		{
 			var slot = Go(i.ToString(), backTextures);
 			groups[i] = Add<CanvasGroup>(slot, g => g.alpha = i == 0 ? 1f : 0.5f);
 			var toggle = Go("Toggle", slot);
 			Go("Back", toggle);
-			Add<Toggle>(toggle);
-			Add<TexturesToggleController>(toggle, t => t.sc = sc);
+			var toggleComponent = Add<Toggle>(toggle);
+			textureToggles[i] = (toggleComponent, Add<TexturesToggleController>(toggle, t => t.sc = sc).OnTextureToggleValueChange);
 			unlockButtons[i] = Add<Button>(Go("UnlockButton", slot, i > 0));
 			textures[i] = new BackTexture { tex = new Texture2D(64, 64) { name = "paper" + i }, tileCoef = 1f + i };
 		}
 		Add<BackTexturesController>(backTextures, b => { b.TextureToggles = groups; b.UnlockButtons = unlockButtons; });
+		Group(textureToggles);
 
 		colorus.TextureMaterial = new Material("ColoringMaterial");
 		colorus.virtualCamera = virtualCamera;

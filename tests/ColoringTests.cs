@@ -12,7 +12,7 @@ public class ColoringTests
 	static string[] With(params string[] commands) { return Open.Concat(commands).ToArray(); }
 	static string Regions(string tree) { return tree.Split('\n').Last(l => l.StartsWith("ColoringTemplate regions")).Substring(25); }
 	static string[] Trees(string output) { return output.Split("GameController\n").Skip(1).ToArray(); }
-	static string Cell(int i) { return "toggle PaletteCells/" + i + " Palettes OnPalleteCellClick"; }
+	static string Cell(int i) { return "toggle PaletteCells/" + i; }
 
 	[Fact]
 	public void ATapFillsTheTopmostRegionWithTheRadialAnimationAndUndoRedoWalkTheHistory()
@@ -78,12 +78,15 @@ public class ColoringTests
 	{
 		using (var game = CollectionMenuTests.Consented())
 		{
-			var trees = Trees(game.Run(With(Cell(2), A, "toggle Pipet Pipet OnPipetToggleValueChange", "tree", A, "wait 1", "tree", B, Cell(1), Background, "tree")));
+			var trees = Trees(game.Run(With(Cell(2), A, "toggle Pipet", "tree", "toggle Pipet", A, "wait 1", "tree", B, Cell(1), Background, "tree")));
 
 			Assert.Contains("ColorImage image #FFFFFF00", trees[0]);
 			Assert.Contains("ColorImage image #FFD700FF", trees[1]);
 			Assert.Equal("#FFD700FF,#FFFFFFFF,#F0EDF4FF", Regions(trees[1]));
 			Assert.Equal("#FFD700FF,#FFD700FF,#FFA500FF", Regions(trees[2]));
+			Assert.Contains("Pipet toggle off\n        CheckMark image #FFFFFFFF\n        ColorImage image #FFD70000\n", trees[2]);
+			Assert.Contains("Cell1 toggle on\n", trees[2]);
+			Assert.Single(trees[2].Split('\n'), l => l.EndsWith("toggle on"));
 		}
 	}
 

@@ -106,19 +106,13 @@ public class MenuTests
 	{
 		using (var game = CollectionMenuTests.Consented())
 		{
-			var y = new List<float>();
-			InProcess.Play(game.Data, "wait 1", "scroll Content 700", "click Content/0 OnButtonClick", "wait 1", "scroll ContentStorage 300", "key Escape", "wait 1");
-			y.Add(InProcess.Find("Content").anchoredPosition.y);
-			InProcess.More("click Content/0 OnButtonClick", "wait 1");
-			y.Add(InProcess.Find("ContentStorage").anchoredPosition.y);
-			InProcess.More("key Escape", "wait 1", "click Content/1 OnButtonClick", "wait 1");
-			y.Add(InProcess.Find("ContentStorage").anchoredPosition.y);
-			InProcess.More("click ContentStorage/0 OnButtonClick", "wait 1", "click PalettesPanel ActivatePalleteList", "scroll PaletteList 250", "click PalettesPanel ExitPaletteList",
-				"click ColoringTemplate LeaveThisScene", "wait 1", "click ContentStorage/1 OnButtonClick", "wait 1", "click PalettesPanel ActivatePalleteList");
-			y.Add(InProcess.Find("PaletteList").anchoredPosition.y);
-			UnityEngine.Engine.Reset();
+			var output = game.Run("wait 1", "scroll Content 700", "click Content/0 OnButtonClick", "wait 1", "scroll ContentStorage 300", "key Escape", "wait 1", "tree",
+				"click Content/0 OnButtonClick", "wait 1", "tree", "key Escape", "wait 1", "click Content/1 OnButtonClick", "wait 1", "tree",
+				"click ContentStorage/0 OnButtonClick", "wait 1", "click PalettesPanel ActivatePalleteList", "scroll PaletteList 250", "click PalettesPanel ExitPaletteList",
+				"click ColoringTemplate LeaveThisScene", "wait 1", "click ContentStorage/1 OnButtonClick", "wait 1", "click PalettesPanel ActivatePalleteList", "tree");
+			var y = output.Split('\n').Where(l => l.Contains(" scroll ")).Select(l => l.Trim()).ToArray();
 
-			Assert.Equal(new[] { 700f, 300f, 0f, 250f }, y);
+			Assert.Equal(new[] { "Content scroll 700", "ContentStorage scroll 300", "ContentStorage scroll 0", "PaletteList scroll 250" }, y);
 		}
 	}
 }

@@ -56,12 +56,15 @@ public class ShareTests
 		{
 			var share = new[] { "click ColoringTemplate OnShareButtonClick", "wait 1.5" };
 			var first = game.Run(Open.Concat(share).Concat(new[] { "click BackTexturesController ShowRewardedVideo 2", "tree",
-				"toggle BackTexturesController/2/Toggle BackTexturesController/2/Toggle OnTextureToggleValueChange", "click ColoringTemplate OnShareOKButtonClick" }).ToArray());
+				"toggle BackTexturesController/2/Toggle", "tree", "click ColoringTemplate OnShareOKButtonClick" }).ToArray());
+			var picked = first.Split("GameController\n")[2];
 			var again = game.Run(Open.Concat(share).Concat(new[] { "tree", "click ColoringTemplate OnShareOKButtonClick" }).ToArray());
 
 			Assert.Contains("answers: Custom UnlockedContent {Type=Texture, ID=TextureToggle2}", first);
 			Assert.Contains("      2 alpha 1\n        Toggle toggle off\n          Back\n", first);
 			Assert.Contains("      1 alpha 0.5\n        Toggle toggle off\n          Back\n        UnlockButton\n", first);
+			Assert.Contains("      0 alpha 1\n        Toggle toggle off\n", picked);
+			Assert.Contains("      2 alpha 1\n        Toggle toggle on\n", picked);
 			Assert.Contains("Texture=2}", first);
 			Assert.Equal(2, game.Prefs["CURRENT_TEXTURE"].GetInt32());
 			Assert.Contains("      2 alpha 1\n        Toggle toggle on\n", again);

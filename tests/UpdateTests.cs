@@ -30,8 +30,8 @@ public class UpdateTests
 
 			var trees = output.Split("Main Camera camera").Skip(1).ToArray();
 			Assert.Contains("  NewCollectionsPanel\n    NewCollectionsButton\n", trees[0]);
-			Assert.Contains("      Content\n        EmptySlot(Clone)\n        Collection(Clone)\n", trees[1]);
-			Assert.Contains("      Content\n        EmptySlot(Clone)\n          Collection(Clone)\n            Preview image #FFFFFFFF\n            Name text \"Songbirds\"\n", trees[2]);
+			Assert.Contains("      Content scroll 0\n        EmptySlot(Clone)\n        Collection(Clone)\n", trees[1]);
+			Assert.Contains("      Content scroll 0\n        EmptySlot(Clone)\n          Collection(Clone)\n            Preview image #FFFFFFFF\n            Name text \"Songbirds\"\n", trees[2]);
 			Assert.DoesNotContain("NewCollectionsPanel", trees[2]);
 			Assert.Contains("CollectionName text \"Songbirds\"", trees[3]);
 			Assert.True(File.Exists(game.PathOf("collections/2/default")));
