@@ -145,7 +145,7 @@ public class AdsTests
 		using (var consented = CollectionMenuTests.Consented())
 		{
 			var output = game.Run("wait 1", "click CustomBanners OnBannerClick", "wait 45", "click CustomBanners OnBannerClick", "click Content/2 OnBannerClick",
-				"click Content/0 OnButtonClick", "wait 1", "click ContentStorage/3 OnAdsClick", "tree");
+				"click Content/1 OnButtonClick", "wait 1", "click ContentStorage/5 OnAdsClick", "tree");
 			var withAds = consented.Run("wait 11", "tree");
 
 			var urls = output.Split('\n').Where(l => l.StartsWith("open url: https://example.com/house-banner-")).ToArray();

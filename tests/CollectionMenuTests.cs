@@ -31,7 +31,7 @@ public class CollectionMenuTests
 		using (var game = Consented(new Dictionary<string, object>
 		{
 			["API"] = 1,
-			["COLORING_BOOK_STRUCT"] = File.ReadAllText(Path.Combine(Game.Bin, "Resources/CB_Android.json")).Replace("[0, 1, 2]", "[1, 0, 2]")
+			["COLORING_BOOK_STRUCT"] = File.ReadAllText(Path.Combine(Game.Bin, "Resources/CB_Android.json")).Replace("[0, 1, 2, 3", "[1, 0, 2, 3")
 		}))
 		{
 			WriteClrs(game.PathOf("SavedImages/Collection0/0.clrs"), 10, 20, 30, 40, 50, 60, 70, 80, 90);
@@ -49,9 +49,10 @@ public class CollectionMenuTests
 				"Picture regions #FFFFFFFF,#FFFFFFFF,#FFFFFFFF,#F0EDF4FF",
 				"Picture regions #0A141EFF,#28323CFF,#46505AFF",
 				"Picture regions #FFFFFF82,#FFFFFF82,#F0EDF482"
-			}, Lines(output, "Picture"));
+			}, Lines(output, "Picture").Take(3));
+			Assert.Equal(8, Lines(output, "Picture").Length);
 			Assert.Equal(new[] { "RewardedVideo" }, Lines(output, "RewardedVideo"));
-			Assert.Equal("AdsTile(Clone) image #FFFFFFFF", Lines(output, "AdsTile").Single());
+			Assert.Empty(Lines(output, "AdsTile"));
 		}
 	}
 
@@ -126,6 +127,26 @@ public class CollectionMenuTests
 	}
 
 	[Fact]
+	public void LegacySavesOfEveryNamedPictureAreConvertedAndShownInGridAndContinue()
+	{
+		using (var game = Consented())
+		{
+			var (red, green, blue) = (new Color32(200, 0, 0, 255), new Color32(0, 160, 0, 255), new Color32(0, 0, 180, 255));
+			WritePng(game.PathOf("SavedImages/Col_1/7.png"), 200, new Dictionary<(int, int), Color32> { [(50, 100)] = red, [(150, 80)] = green, [(170, 120)] = blue });
+			WritePng(game.PathOf("SavedImages/Col_0/5_.png"), 400, new Dictionary<(int, int), Color32> { [(100, 200)] = blue, [(300, 160)] = green, [(340, 240)] = red });
+
+			var output = game.Run("wait 1", "click Content/1 OnButtonClick", "wait 1", "tree", "click ContentStorage/0 OnButtonClick", "click ContinueButton OnContinueButtonClick",
+				"wait 1", "tree", "click ColoringTemplate LeaveThisScene", "wait 1", "key Escape", "wait 1", "click Content/0 OnButtonClick", "wait 1", "tree");
+
+			var trees = output.Split("GameController\n").Skip(1).ToArray();
+			Assert.Equal("Picture regions #C80000FF,#00A000FF,#0000B4FF,#F0EDF4FF", Lines(trees[0], "Picture").First());
+			Assert.Contains("ColoringTemplate regions #C80000FF,#00A000FF,#0000B4FF,#F0EDF4FF", trees[1]);
+			Assert.Equal("Picture regions #0000B4FF,#00A000FF,#C80000FF,#F0EDF4FF", Lines(trees[2], "Picture")[5]);
+			Assert.True(File.Exists(game.PathOf("SavedImages/Collection1/0.clrs")) && File.Exists(game.PathOf("SavedImages/Collection0/5.clrs")));
+		}
+	}
+
+	[Fact]
 	public void TappingAPictureUnlocksContinuesOrStartsItAsItsStateSays()
 	{
 		using (var game = Consented())
@@ -142,7 +163,7 @@ public class CollectionMenuTests
 			Assert.Contains("ads: show rewarded video", grid);
 			Assert.Contains("answers: Custom UnlockedContent {Type=Image, ID=Collection0Image_2}", grid);
 			Assert.DoesNotContain("RewardedVideo", trees[2].Substring(trees[2].IndexOf("Canvas")));
-			Assert.Equal(3, Lines(trees[2], "Picture regions #").Count(l => !l.Contains("82")));
+			Assert.Equal(8, Lines(trees[2], "Picture regions #").Count(l => !l.Contains("82")));
 			Assert.Equal(1, game.Prefs["Collection0Image_2"].GetInt32());
 			Assert.Contains("LoadingDialog\n", trees[3]);
 			Assert.Contains("ColoringTemplate regions #0A141EFF,#28323CFF,#46505AFF", trees[4]);
