@@ -34,7 +34,7 @@ public static class Scenes
 
 	static GameObject Prefab(GameObject go) { Engine.MakePrefab(go); return go; }
 
-	/// <summary>Each toggle's ToggleGroup (no switch-off) and the value-change handler the scene wires to it.</summary>
+	/// <summary>The loaded scene's toggles: each one's ToggleGroup (no switch-off) and the value-change handler the scene wires to it.</summary>
 	public static readonly Dictionary<Toggle, (Toggle[] group, Action changed)> Toggles = new Dictionary<Toggle, (Toggle[], Action)>();
 
 	static void Group(IEnumerable<(Toggle toggle, Action changed)> members)
@@ -182,6 +182,7 @@ public static class Scenes
 
 	static void ColoringWorkflow()
 	{
+		Toggles.Clear();
 		var mainCamera = MainCamera();
 		var virtualCamera = Add<Camera>(Go("VirtualCamera"));
 
@@ -288,8 +289,7 @@ public static class Scenes
 			groups[i] = Add<CanvasGroup>(slot, g => g.alpha = i == 0 ? 1f : 0.5f);
 			var toggle = Go("Toggle", slot);
 			Go("Back", toggle);
-			var toggleComponent = Add<Toggle>(toggle);
-			textureToggles[i] = (toggleComponent, Add<TexturesToggleController>(toggle, t => t.sc = sc).OnTextureToggleValueChange);
+			textureToggles[i] = (Add<Toggle>(toggle), Add<TexturesToggleController>(toggle, t => t.sc = sc).OnTextureToggleValueChange);
 			unlockButtons[i] = Add<Button>(Go("UnlockButton", slot, i > 0));
 			textures[i] = new BackTexture { tex = new Texture2D(64, 64) { name = "paper" + i }, tileCoef = 1f + i };
 		}
