@@ -54,6 +54,8 @@ public static class Scenes
 	{
 		MainCamera();
 		var canvas = Go("Canvas");
+		// A screen-space canvas sits at the screen's centre.
+		canvas.transform.localPosition = new Vector3(540, 960, 0);
 		var scroll = Go("CollectionsScroll", canvas);
 		Add<ScrollRect>(scroll);
 		Add<TopOffset>(scroll);

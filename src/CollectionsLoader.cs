@@ -64,8 +64,8 @@ public class CollectionsLoader : MonoBehaviour
                 
                 if (myLoadedAssetBundle == null)
                 {
-                    // A missing preview starts a download and no button is made now; it has to be
-                    // added later, e.g. through InstantiateToSlot.
+                    // A missing preview starts a download once Firebase is initialised, and no button
+                    // is made now; it has to be added later, e.g. through InstantiateToSlot.
                     GameController.Instance.loader.LoadOnePreview(GameController.Instance.cbs.collectionsArray[i].collectionID);
                 }
                 else
@@ -221,9 +221,8 @@ public class CollectionsLoader : MonoBehaviour
 
             for (int j=0; j< transform.childCount; j++)
             {
-                // Every child is taken to have a CollectionController; a child without one throws
-                // here.
-                if(transform.GetChild(j).GetComponent<CollectionController>().colID == itemCol)
+                // Children without a CollectionController, such as the banner tile, are passed over.
+                if(transform.GetChild(j).GetComponent<CollectionController>() != null && transform.GetChild(j).GetComponent<CollectionController>().colID == itemCol)
                 {
                     // Each button's sibling index is set to its sortOrder, which assumes sortOrder
                     // values match child positions.

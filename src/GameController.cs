@@ -296,6 +296,7 @@ public class GameController : MonoBehaviour
         }
 
         System.IO.File.Delete(filePath);
+        Destroy(_readWriteableTexture);
     }
 
     /// <summary>

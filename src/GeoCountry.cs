@@ -83,5 +83,6 @@ public class GeoCountry : MonoBehaviour
             }
 
         }
+        www.Dispose();
     }
 }

@@ -71,6 +71,6 @@ public class ImageMap
     /// </summary>
     public Color32 GetPreviousColor(ushort currentColor)
     {
-        return linkedColorsList[linkedColorsList[currentColor].previousColor].color;
+        return linkedColorsList[linkedColorsList[currentColor - 1].previousColor].color;
     }
 }

@@ -70,8 +70,7 @@ public class ImagesContentManager : MonoBehaviour {
 				if (assetBundle == null) {
 
 
-					// No bundle found: the grid stays empty, and OnDisable will still call Unload
-					// on null.
+					// No bundle found: the grid stays empty.
 					return;
 				}
 			}
@@ -114,7 +113,8 @@ public class ImagesContentManager : MonoBehaviour {
 		}
 	}
 	void OnDisable(){
-		assetBundle.Unload (unloadAll);
+		if (assetBundle != null)
+			assetBundle.Unload (unloadAll);
 	}
 	/// <summary>
 	/// Matches every picture child by imageID, so duplicate IDs all unlock; the ad tile is skipped.

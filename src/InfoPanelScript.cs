@@ -16,8 +16,7 @@ public class InfoPanelScript : MonoBehaviour {
     {
         rt = GetComponent<RectTransform>();
         posY = 262f;
-        // The x and z here come from the world position, not the anchored one.
-        rt.anchoredPosition = new Vector3(rt.position.x, posY, rt.position.z);
+        rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, posY);
     }
 
     void Start()

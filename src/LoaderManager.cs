@@ -25,6 +25,7 @@ public class LoaderManager : MonoBehaviour
 
 	public int newCollectionsCount;
 	private int loadedColletcionsCount;
+	private Dictionary<CollectionController, Coroutine> disactiveCos = new Dictionary<CollectionController, Coroutine>();
 
 	void Start()
 	{
@@ -48,7 +49,7 @@ public class LoaderManager : MonoBehaviour
 					Debug.LogError(string.Format(
 						"Could not resolve all Firebase dependencies: {0}", dependencyStatus));
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 
@@ -89,7 +90,7 @@ public class LoaderManager : MonoBehaviour
 					LoadInfo(databaseAPI);
 				}
 			}
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 
 		return true;
 	}
@@ -102,7 +103,7 @@ public class LoaderManager : MonoBehaviour
 			.GetBytesAsync(5 * 1024 * 1024).ContinueWith((Task<byte[]> task) => {
 				if (task.IsFaulted || task.IsCanceled)
 				{
-					Debug.Log(task.Exception.ToString());
+					Debug.Log(task.Exception);
 				}
 				else
 				{
@@ -147,7 +148,7 @@ public class LoaderManager : MonoBehaviour
 					// the bundle itself.
 					bundle.Unload(false);
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	IEnumerator UnloadCo(AssetBundle bundle)
@@ -209,7 +210,7 @@ public class LoaderManager : MonoBehaviour
 					GameController.Instance.cbs = newStruct;
 				}
 			}
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	private void LoadNewPreviews(IEnumerable<int> previewIDs)
@@ -225,6 +226,9 @@ public class LoaderManager : MonoBehaviour
 
 	public void LoadOnePreview(int colID)
 	{
+		// Before Firebase is initialised there is no storage to ask; the next menu load asks again.
+		if (storage_ref == null)
+			return;
 		if (!Directory.Exists(Path.Combine(Application.persistentDataPath, "previews")))
 		{
 			Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "previews"));
@@ -234,7 +238,7 @@ public class LoaderManager : MonoBehaviour
 		storage_ref.Child("previews").Child(colID.ToString()).GetBytesAsync(5 * 1024 * 1024).ContinueWith((Task<byte[]> task) => {
 			if (task.IsFaulted || task.IsCanceled)
 			{
-				Debug.Log(task.Exception.ToString());
+				Debug.Log(task.Exception);
 			}
 			else
 			{
@@ -256,7 +260,7 @@ public class LoaderManager : MonoBehaviour
 					}
 				}
 			}
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	public void LoadOneBook(int colID, CollectionController cc)
@@ -290,10 +294,11 @@ public class LoaderManager : MonoBehaviour
 				.GetBytesAsync(5*1024*1024).ContinueWith((Task<byte[]> task) => {
 				if (task.IsFaulted || task.IsCanceled)
 				{
-					Debug.Log(task.Exception.ToString());
-					// Stops the fill tween but leaves isDownloading true, so that collection
-					// ignores further taps.
+					Debug.Log(task.Exception);
+					// Stops the fill tween and hides the panel, so a further tap tries again.
 					cc.transform.GetChild(2).GetChild(1).GetComponent<Image>().DOKill();
+					cc.transform.GetChild(2).gameObject.SetActive(false);
+					cc.isDownloading = false;
 				}
 				else
 				{
@@ -305,7 +310,7 @@ public class LoaderManager : MonoBehaviour
 
 					cc.isDownloading = false;
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 
 			// Checked right after starting the request, so offline taps show the warning at once
 			// instead of waiting for the request to fail.
@@ -316,14 +321,13 @@ public class LoaderManager : MonoBehaviour
 
 				cc.transform.GetChild(3).GetComponent<Image>().DOKill();
 				cc.transform.GetChild(3).GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
-				// StopCoroutine with a fresh enumerator does not stop the running one, so an
-				// earlier hide timer can still fire.
-				StopCoroutine(DisactiveCo(cc));
+				// An earlier hide timer of this collection is stopped, so it cannot hide the new warning.
+				if (disactiveCos.ContainsKey(cc)) StopCoroutine(disactiveCos[cc]);
 				cc.transform.GetChild(3).gameObject.SetActive(true);
 				cc.transform.GetChild(3).GetComponent<Image>().DOFade(1f, 3f).SetEase(Ease.OutCirc);
 				cc.isDownloading = false;
 
-				StartCoroutine(DisactiveCo(cc));
+				disactiveCos[cc] = StartCoroutine(DisactiveCo(cc));
 				CollectionsLoader.Instance.ShowNoInternetReachable();
 			}
 		}

@@ -16,8 +16,7 @@ public class NewCollectionsPanelScript : MonoBehaviour
 		rt = GetComponent<RectTransform>();
 		// Starting Y, off screen above; HidePanel tweens back to this same value.
 		posY = 262f;
-		// Writes world-space X and Z into an anchored position.
-		rt.anchoredPosition = new Vector3(rt.position.x, posY, rt.position.z);
+		rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, posY);
 	}
 
 	public void ShowPanel()

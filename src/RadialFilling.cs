@@ -106,6 +106,7 @@ public class RadialFilling : MonoBehaviour
 
     public void ReturnToPool()
     {
+        Destroy(GetComponent<MeshRenderer>().material);
         // Without a pool, the object is destroyed instead of reused.
         if (Pool)
         {
@@ -120,6 +121,7 @@ public class RadialFilling : MonoBehaviour
         }
         else
         {
+            Destroy(mesh);
             Destroy(gameObject);
         }
     }

@@ -169,8 +169,8 @@ public class ShareController : MonoBehaviour
 		
 		RenderTexture.active = null;
 		virtualCamera.targetTexture = null;
-		// Encoded as JPEG although the file name and the share MIME type say PNG.
-		byte[] bytes = shareTex.EncodeToJPG();
+		Destroy(rt);
+		byte[] bytes = shareTex.EncodeToPNG();
 		File.WriteAllBytes (destination, bytes);
 		bytes = null;
 

@@ -80,7 +80,7 @@ public class tmpCM : MonoBehaviour
 
 
 		//получаем картинки из ресурсов
-		var vectorsArray = Resources.LoadAll<SVGAsset> ("Vector/" + currentCollection);
+		var vectorsArray = Resources.LoadAll<SVGAsset> ("Vector/" + collection);
 
 
 
@@ -105,6 +105,8 @@ public class tmpCM : MonoBehaviour
 
 
 		}
+		for (int i = vectorsArray.Length; i < ContentStorage.childCount; i++)
+			ContentStorage.GetChild(i).gameObject.SetActive(false);
 
 
 		currentCollection = collection;

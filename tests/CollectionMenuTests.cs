@@ -74,7 +74,7 @@ public class CollectionMenuTests
 	}
 
 	[Fact]
-	public void OfflineTheDownloadShowsTheWarningAndAFailedOneStopsTheFill()
+	public void OfflineTheDownloadShowsTheWarningAndAFailedOneCanBeTriedAgain()
 	{
 		using (var game = new Game())
 		{
@@ -82,14 +82,13 @@ public class CollectionMenuTests
 			var offline = game.Run("net off", "wait 1", "click Content/2 OnButtonClick", "wait 1", "tree");
 			game.Server = Path.Combine(game.Data, "server");
 			Directory.CreateDirectory(game.Server);
-			var failed = game.Run("wait 1", "click Content/2 OnButtonClick", "wait 0.5", "tree", "wait 0.5", "tree");
+			var failed = game.Run("wait 1", "click Content/2 OnButtonClick", "wait 0.5", "click Content/2 OnButtonClick", "wait 0.5", "tree");
 
 			Assert.Contains("NoInternet image #FFFFFF", offline);
 			Assert.Contains("InfoPanel", offline);
 			Assert.DoesNotContain("Download", offline);
-			var fills = Lines(failed, "Fill image");
-			Assert.Equal(2, fills.Length);
-			Assert.Equal(fills[0], fills[1]);
+			Assert.DoesNotContain("Download", failed);
+			Assert.Equal(2, Lines(failed, "System.AggregateException").Length);
 			Assert.DoesNotContain("CollectionName", failed);
 		}
 	}
@@ -203,9 +202,10 @@ public class CollectionMenuTests
 		Engine.Reset();
 		var data = Path.Combine(Path.GetTempPath(), "cb-tmpcm-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
-		PlayerPrefs.SetInt("CURRENT_COLLECTION", 0);
+		PlayerPrefs.SetInt("CURRENT_COLLECTION", 1);
 		PlayerPrefs.SetString("CURRENT_COLLECTION_NAME", "Flowers");
 		var storage = new GameObject[1];
+		tmpCM filler = null;
 		UnityEngine.UI.Text name = null;
 		Engine.RegisterScene("OldGrid", () =>
 		{
@@ -222,15 +222,17 @@ public class CollectionMenuTests
 				picture.AddComponent<SVGImporter.SVGRenderer>();
 			}
 			name = new GameObject("CollectionName").AddComponent<UnityEngine.UI.Text>();
-			var filler = new GameObject("tmpCM").AddComponent<tmpCM>();
+			filler = new GameObject("tmpCM").AddComponent<tmpCM>();
 			filler.ContentStorage = storage[0].transform;
 			filler.CollectionName = name;
 		});
 
 		UnityEngine.SceneManagement.SceneManager.LoadScene("OldGrid");
 		Engine.Frame();
-
 		var slots = Enumerable.Range(0, 4).Select(i => storage[0].transform.GetChild(i)).ToArray();
+		Assert.DoesNotContain(slots, s => s.gameObject.activeSelf);
+		filler.SetNewImages(0);
+
 		Assert.Equal(new[] { true, true, true, false }, slots.Select(s => s.gameObject.activeSelf));
 		Assert.Equal(new[] { "picture0", "picture1", "picture2" }, slots.Take(3).Select(s => s.GetChild(0).GetChild(0).GetComponent<SVGImporter.SVGRenderer>().vectorGraphics.name));
 		Assert.Equal(4, slots[1].GetChild(0).GetChild(0).GetComponent<SVGImporter.SVGRenderer>().vectorGraphics.layers.Length);

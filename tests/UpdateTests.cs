@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class UpdateTests
@@ -61,6 +62,19 @@ public class UpdateTests
 	}
 
 	[Fact]
+	public void TheNoticesSlideDownAtTheirAnchoredX()
+	{
+		using (var game = WithServer())
+		{
+			Directory.Move(game.Server, Path.Combine(game.Data, "none"));
+			InProcess.Play(game.Data, "net off", "wait 1");
+			Assert.Equal(0f, InProcess.Find("InfoPanel").anchoredPosition.x);
+			InProcess.Play(game.Data, "wait 2");
+			Assert.Equal(new Vector2(0f, -136f), InProcess.Find("NewCollectionsPanel").anchoredPosition);
+		}
+	}
+
+	[Fact]
 	public void AMissingKeyOrFileIsLoggedAndTheMenuGoesOn()
 	{
 		using (var game = WithServer())
@@ -70,12 +84,19 @@ public class UpdateTests
 			var noKeyErrors = game.Errors;
 			File.WriteAllText(Path.Combine(game.Server, "database.json"), "{\"API_ANDROID_2\": 3}");
 			var noFile = game.Run("wait 2", "tree");
+			var api = game.Prefs["API"].GetInt32();
+			File.WriteAllText(Path.Combine(game.Server, "database.json"), "{\"API_ANDROID_2\": 2}");
+			File.Delete(Path.Combine(game.Server, "storage/android/previews/2"));
+			var noPreview = game.Run("wait 2") + game.Run("wait 2", "tree");
 
 			Assert.Contains("System.ArgumentNullException", noKeyErrors);
 			Assert.Contains("Object does not exist at location: android/info3/info", noFile);
-			Assert.Equal(1, game.Prefs["API"].GetInt32());
+			Assert.Equal(1, api);
 			Assert.Equal(2, noKey.Split('\n').Count(l => l.Trim() == "Collection(Clone)"));
 			Assert.Equal(2, noFile.Split('\n').Count(l => l.Trim() == "Collection(Clone)"));
+			Assert.Contains("Object does not exist at location: android/previews/2", noPreview);
+			Assert.Contains("BannerTile", noPreview.Split("Main Camera").Last());
+			Assert.Equal("", game.Errors);
 		}
 	}
 }

@@ -124,6 +124,7 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.coroutines.RemoveAll(c => c.routine == routine); }
+		public void StopCoroutine(Coroutine routine) { Engine.coroutines.Remove(routine); }
 	}
 
 	public class Transform : Component

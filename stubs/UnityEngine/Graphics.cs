@@ -65,7 +65,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public byte[] EncodeToJPG(int quality = 75)
+		public byte[] EncodeToPNG()
 		{
 			var data = new byte[width * height * 4];
 			for (int y = 0; y < height; y++)
@@ -77,7 +77,7 @@ namespace UnityEngine
 				}
 			using (var stream = new MemoryStream())
 			{
-				new ImageWriter().WriteJpg(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
+				new ImageWriter().WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
 				return stream.ToArray();
 			}
 		}

@@ -41,6 +41,7 @@ namespace UnityEngine.Networking
 
 		UnityWebRequest(string url) { uri = new Uri(url); }
 		public static UnityWebRequest Get(string url) { return new UnityWebRequest(url); }
+		public void Dispose() { }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
