@@ -28,7 +28,7 @@ public class AnalyticsController : MonoBehaviour {
 		string eventName = "UnlockedContent";
 		Dictionary<string, object> eventProperties = new Dictionary<string, object>();
 		// Type is sent by enum name, ID as the unlock key.
-		eventProperties.Add("Type", "" + type.ToString());
+		eventProperties.Add("Type", type.ToString());
 		eventProperties.Add("ID", contentID);
 		Answers.LogCustom(eventName, eventProperties);
 	}

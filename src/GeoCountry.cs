@@ -40,9 +40,6 @@ public class GeoCountry : MonoBehaviour
         {
             Debug.Log(www.downloadHandler.text);
 
-            // Or retrieve results as binary data
-            byte[] results = www.downloadHandler.data;
-
            string json = www.downloadHandler.text;
             GeoData geoData = JsonUtility.FromJson<GeoData>(json);
             bool hide = false;
@@ -65,7 +62,7 @@ public class GeoCountry : MonoBehaviour
                     gpdrPanel.SetActive(true);
                 }
                 GDPRButton.SetActive(true);
-                if ((bool)PPButton)
+                if (PPButton)
                 {
                     PPButton.SetActive(false);
                 }
@@ -74,7 +71,7 @@ public class GeoCountry : MonoBehaviour
             {
                 PlayerPrefs.SetInt("isNotNeedtoShowGPDR", 1);
                 GDPRButton.SetActive(false);
-                if ((bool)PPButton)
+                if (PPButton)
                 {
                     PPButton.SetActive(true);
                 }

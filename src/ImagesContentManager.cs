@@ -95,7 +95,7 @@ public class ImagesContentManager : MonoBehaviour {
 			newImage.transform.GetChild(1).GetComponent<SVGRenderer>().vectorGraphics = vectorsArray[imagesOrder[i]];
 			// Scales by width so every thumbnail is 443.8028 units wide, e.g. a 200-wide canvas
 			// gets scale 2.219.
-			newImage.transform.GetChild(1).transform.localScale = new Vector2(443.8028f/vectorsArray[imagesOrder[i]].canvasRectangle.width, 443.8028f/vectorsArray[imagesOrder[i]].canvasRectangle.width);
+			newImage.transform.GetChild(1).localScale = new Vector2(443.8028f/vectorsArray[imagesOrder[i]].canvasRectangle.width, 443.8028f/vectorsArray[imagesOrder[i]].canvasRectangle.width);
 
 			newImage.transform.SetParent(ContentStorage, false);
 

@@ -49,7 +49,7 @@ public class NativeBackController : MonoBehaviour
 						GameObject.Find("BotCanvas").GetComponent<MenuDialogController>().CloseQuitDialog();
 					else if (GameObject.Find("ConsentCanvas") && PlayerPrefs.HasKey("result_gdpr"))
                     {
-						GameObject.Find("ConsentCanvas").gameObject.SetActive(false);
+						GameObject.Find("ConsentCanvas").SetActive(false);
                     }
 					else
 						GameObject.Find("BotCanvas").GetComponent<MenuDialogController>().ShowQuitDialog();

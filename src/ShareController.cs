@@ -42,7 +42,7 @@ public class ShareController : MonoBehaviour
 		mainCameraOffsetY = (0.35f + 1.7f*ratio) * ratio;
 		virtualCameraOffsetY = frameDifY * ratio;
 		virtualCameraOrthoSize = (frameSizeY * ratio) / 2;
-		initOrthoSize = mainCamera.GetComponent<Camera>().orthographicSize;
+		initOrthoSize = mainCamera.orthographicSize;
 		// Output keeps the frame's aspect at the image's height: with a height of 1500 the width
 		// is 1500 * 15.88 / 17.92, about 1329 pixels.
 		shareTex = new Texture2D((int)(GameController.Instance.cc.imageSize.y * frameSizeX / frameSizeY), (int)GameController.Instance.cc.imageSize.y, TextureFormat.RGB24, false);

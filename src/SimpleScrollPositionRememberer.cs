@@ -19,7 +19,7 @@ public class SimpleScrollPositionRememberer : MonoBehaviour
 	{
 		// The scroll offset is keyed by the object's name, so objects sharing a name share one
 		// saved position; it is stored as a whole number.
-		rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, (float)PlayerPrefs.GetInt(transform.name, 0));
+		rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, PlayerPrefs.GetInt(transform.name, 0));
 	}
 
 	private void OnDisable()

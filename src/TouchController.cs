@@ -184,13 +184,13 @@ public class TouchController : MonoBehaviour {
 					switch(canvasController.currentInstrument)
 					{
 					case InstrumentsList.Instrument.FloodFill:
-						CC.doFloodFill( (Vector2)tapPosition );
+						CC.doFloodFill( tapPosition );
 						break;
 					case InstrumentsList.Instrument.PipetEmpty:
-						CC.doDetermineColor( (Vector2)tapPosition );
+						CC.doDetermineColor( tapPosition );
 						break;
 					case InstrumentsList.Instrument.PipetFull:
-						CC.doFloodFill( (Vector2)tapPosition );
+						CC.doFloodFill( tapPosition );
 						break;
 					}
 				}
