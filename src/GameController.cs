@@ -219,18 +219,18 @@ public class GameController : MonoBehaviour
 
         byte[] val = System.IO.File.ReadAllBytes(filePath);
 
-        byte[] hworh = new byte[8];
+        byte[] sizeBytes = new byte[8];
 
         for (int i = 16; i < 24; i++)
-            hworh[i - 16] = val[i];
+            sizeBytes[i - 16] = val[i];
 
         int width = 0;
         int height = 0;
 
         for(int i = 0; i <= 3; i++)
         {
-            width = hworh[i] | (width << 8);
-            height = hworh[i + 4] | (height << 8);
+            width = sizeBytes[i] | (width << 8);
+            height = sizeBytes[i + 4] | (height << 8);
         }
 
         Texture2D _readWriteableTexture = new Texture2D(width, height, TextureFormat.RGB24, false);

@@ -80,9 +80,9 @@ public class ImagesContentManager : MonoBehaviour {
 		//parsing images from asset bundle
 		SVGAsset[] vectorsArray = assetBundle.LoadAllAssets<SVGImporter.SVGAsset> ();
 
-		Book booksArray = Array.Find(GameController.Instance.cbs.collectionsArray, c1 => c1.collectionID == currentCollection).booksArray [0];
+		Book book = Array.Find(GameController.Instance.cbs.collectionsArray, c1 => c1.collectionID == currentCollection).booksArray [0];
 
-		int[] imagesOrder = booksArray.imagesOrder;
+		int[] imagesOrder = book.imagesOrder;
 
 		//instantiate images
 		for (int i = 0; i < vectorsArray.Length; i++) {

@@ -107,8 +107,8 @@ public class LoaderManager : MonoBehaviour
 				}
 				else
 				{
-					byte[] url = task.Result;
-					File.WriteAllBytes(local_url, url);
+					byte[] bytes = task.Result;
+					File.WriteAllBytes(local_url, bytes);
 
 					// Captured before the new structure replaces the old one, so indexes from
 					// startCol up are the collections added by this bundle.
@@ -243,8 +243,8 @@ public class LoaderManager : MonoBehaviour
 			else
 			{
 				//load success
-				byte[] url = task.Result;
-				File.WriteAllBytes(local_url, url);
+				byte[] bytes = task.Result;
+				File.WriteAllBytes(local_url, bytes);
 
 				// Shared by every preview download; the panel opens only when this count exactly
 				// equals newCollectionsCount, so a failed download means it never opens.
@@ -303,8 +303,8 @@ public class LoaderManager : MonoBehaviour
 				else
 				{
 					//load success
-					byte[] url = task.Result;
-					File.WriteAllBytes(local_url, url);
+					byte[] bytes = task.Result;
+					File.WriteAllBytes(local_url, bytes);
 
 					cc.OnButtonClick();
 

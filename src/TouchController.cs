@@ -80,11 +80,11 @@ public class TouchController : MonoBehaviour {
 
 		// Half the panel difference, truncated to two decimals, centres the picture in the free
 		// area. For example, 150 and 485 px at Maximum 5 give 0.872, stored as 0.87.
-		float debugy = (botPanelHeightPx - topPanelHeightPx) * Maximum / 1920f;
-		debugy = ((int)(100*debugy))/100f;
+		float offsetY = (botPanelHeightPx - topPanelHeightPx) * Maximum / 1920f;
+		offsetY = ((int)(100*offsetY))/100f;
 
 
-		workflowOffset = new Vector3(0f, debugy, 0f);
+		workflowOffset = new Vector3(0f, offsetY, 0f);
 
 		transform.position += workflowOffset;
 		
