@@ -88,7 +88,7 @@ public class ColorusController: MonoBehaviour
                 startColors[i] = Color.white;
             }
 
-            // The same depth test at 114 sets backgroundLayer, so the two must stay in step.
+            // The same depth test below sets backgroundLayer, so the two must stay in step.
             if(svgAsset.layers[svgAsset.layers.Length - 1].shapes[0].depth > 0) {
                 startColors[svgAsset.layers.Length - 1] = new Color32(240, 237, 244, 255);
             }

@@ -186,8 +186,6 @@ public class LoaderManager : MonoBehaviour
 					return c1.sortOrder.CompareTo(c2.sortOrder);
 				});
 
-				// Equals is not overridden in the shown code, so this comparison may fall back to
-				// reference equality.
 				if (!newStruct.Equals(GameController.Instance.cbs))
 				{
 					if(newStruct.collectionsArray.Length > GameController.Instance.cbs.collectionsArray.Length)
